@@ -1,0 +1,10 @@
+namespace Analytics.Common
+{
+    /// <summary>
+    /// Tells how long the application has been running, in milliseconds.
+    /// </summary>
+    public interface IElapsedTimer
+    {
+        long GetElapsedMillis();
+    }
+}

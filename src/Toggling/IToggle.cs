@@ -1,0 +1,10 @@
+namespace Toggling
+{
+    /// <summary>
+    /// A feature toggle that is on or off.
+    /// </summary>
+    public interface IToggle
+    {
+        bool IsEnabled { get; }
+    }
+}
