@@ -1,6 +1,7 @@
 // Stand-in for the analytics collector, which can't be had here. It listens on the URL given as
 // its first argument (default http://127.0.0.1:5080/), writes each event of every POSTed JSON
-// array as one line of JSON to standard output, and answers 200.
+// array as one line of JSON to standard output, and answers 200; a request whose body is not a
+// JSON array, such as a plain GET, gets 400 and the stand-in goes on listening.
 using System;
 using System.IO;
 using System.Net;
@@ -21,13 +22,20 @@ namespace FunnelCollector
             while (true)
             {
                 var context = listener.GetContext();
-                using (var reader = new StreamReader(context.Request.InputStream))
-                using (var events = JsonDocument.Parse(reader.ReadToEnd()))
+                try
                 {
-                    foreach (var @event in events.RootElement.EnumerateArray())
-                        Console.WriteLine(@event.GetRawText());
+                    using (var reader = new StreamReader(context.Request.InputStream))
+                    using (var events = JsonDocument.Parse(reader.ReadToEnd()))
+                    {
+                        foreach (var @event in events.RootElement.EnumerateArray())
+                            Console.WriteLine(@event.GetRawText());
+                    }
+                    context.Response.StatusCode = 200;
                 }
-                context.Response.StatusCode = 200;
+                catch (Exception e) when (e is JsonException || e is InvalidOperationException)
+                {
+                    context.Response.StatusCode = 400;
+                }
                 context.Response.Close();
             }
         }
